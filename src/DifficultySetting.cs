@@ -1,0 +1,5 @@
+public enum DifficultySetting {
+	Easy, // 0
+	Normal, // 1
+	Hard // 2
+};

@@ -1,0 +1,6 @@
+public interface IPauseable {
+
+    void Pause();
+
+    void Resume();
+}

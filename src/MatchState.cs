@@ -1,0 +1,7 @@
+public enum MatchState {
+    Init = 0,
+    WaitingForIntroFinish = 1,
+    WaitingForGameStart = 2,
+    Playing = 3,
+    WaitingAfterGoal = 4,
+};

@@ -1,0 +1,4 @@
+public enum PlayerSetting {
+	YouVsComputer, // 0
+	Multiplayer // 1
+};
