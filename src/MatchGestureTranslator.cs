@@ -131,7 +131,7 @@ public class MatchGestureTranslator : GestureTranslator {
 						else
 							worldCoords = new Vector3(worldCoords.x, worldCoords.y, Mathf.Max(innerRadius, worldCoords.z));
 						
-						instance.ProcessInput(phase == InputPhase.Stationary ? InputAction.MoveStationaryPlayer : InputAction.MovePlayer, 
+						instance.ProcessInput(phase == InputPhase.Stationary ? InputAction.HoldPlayer : InputAction.MovePlayer, 
 							playerObj, 
 							worldCoords, 
 							state.lastPoint);
