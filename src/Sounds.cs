@@ -95,10 +95,10 @@ public class Sounds : MonoBehaviour {
 	}
 	
 	public void SetMusic(bool play) {
-		// Turning music back on fades it in only if it was meant to be playing. The check is on
-		// the sound-effects setting, not the music one.
+		// Turning music back on fades it in only if it was meant to be playing and the music
+		// setting is on.
 		if (musicIsPlaying && play) {
-			if (matchSettings.SoundEffectsOn)
+			if (matchSettings.MusicOn)
 				StartCoroutine(FadeAudio(gameMusic, fadeTime, FadeType.In));
 		} else if(musicIsPlaying && !play) {
 			// StopCoroutine by name only stops coroutines started by name, and FadeAudio is
