@@ -57,6 +57,8 @@ public class MatchGestureTranslator : GestureTranslator {
 		// every other phase is swallowed.
 		if (waitForTouch) {
 			state.noProcess = true;
+			// A finger held into the wait never reaches its Ended here, so its side is released now.
+			RemoveFingerID(fingerID);
 			if (phase == InputPhase.Began) {
 				instance.ProcessInput(InputAction.Tap, null, Vector3.zero, state.lastPoint);
 				waitForTouch = false;
