@@ -64,8 +64,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
 		/// <summary>Plays the clip from its state's time and stops the others.</summary>
 		public bool Play(string name)
 		{
@@ -83,11 +81,6 @@ namespace UnityEngine
 			if (s == null) return;
 			s.enabled = false;
 			s.time = 0f;
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState s in States.Values) { s.enabled = false; s.time = 0f; }
 		}
 
 		internal void Tick(float dt)

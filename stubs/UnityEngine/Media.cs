@@ -45,7 +45,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
 		[NonSerialized] bool playing;
 
 		public bool isPlaying { get { return playing; } }

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool useGravity = true;
 		public float drag;
-		public float mass = 1f;
 		public RigidbodyConstraints constraints;
 		[NonSerialized] internal bool moving;
 		[NonSerialized] internal Vector3 moveTo;
@@ -34,9 +33,9 @@ namespace UnityEngine
 			if (isKinematic) return;
 			switch (mode)
 			{
-				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+				case ForceMode.Force: velocity += force * Time.fixedDeltaTime; break;
 				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
+				case ForceMode.Impulse: velocity += force; break;
 				case ForceMode.VelocityChange: velocity += force; break;
 			}
 		}
@@ -233,11 +232,7 @@ namespace UnityEngine
 
 	public class FixedJoint : Joint { }
 
-	public class SpringJoint : Joint
-	{
-		public float spring = 2f;
-		public float damper = 0.2f;
-	}
+	public class SpringJoint : Joint { }
 
 	public enum ConfigurableJointMotion { Locked = 0, Limited = 1, Free = 2 }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float time { get { return (float)Runner.now; } }
 		public static float deltaTime { get { return 0.02f; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
-		public static int frameCount { get { return Runner.frame; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		Vector3 localScl = Vector3.one;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 
 		public Vector3 lossyScale
@@ -92,8 +91,6 @@ namespace UnityEngine
 			}
 			return found;
 		}
-
-		public Transform Find(string name) { return FindChild(name); }
 
 		public Transform GetChild(int index) { return children[index]; }
 
