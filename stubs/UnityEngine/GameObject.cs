@@ -42,7 +42,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		/// <summary>Unity 3: the object's own flag; children keep theirs.</summary>
 		public bool active
@@ -123,11 +122,8 @@ namespace UnityEngine
 		public Collider collider { get { return owner.collider; } }
 		public Animation animation { get { return owner.animation; } }
 		public AudioSource audio { get { return owner.audio; } }
-		public Camera camera { get { return owner.camera; } }
-		public Renderer renderer { get { return owner.renderer; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 	}
 
@@ -165,7 +161,6 @@ namespace UnityEngine
 		internal bool done;
 		internal int frame;
 		internal double resumeAt;
-		internal Coroutine waitFor;
 	}
 
 	public class MonoBehaviour : Behaviour

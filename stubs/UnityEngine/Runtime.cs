@@ -152,7 +152,7 @@ namespace UnityEngine
 			{
 				if (c.done) continue;
 				if (!c.owner || !c.owner.gameObject.activeSelf) { c.done = true; continue; }
-				if (c.frame < frame && now >= c.resumeAt - 1e-9 && (c.waitFor == null || c.waitFor.done)) Advance(c);
+				if (c.frame < frame && now >= c.resumeAt - 1e-9) Advance(c);
 			}
 			routines.RemoveAll(c => c.done);
 			foreach (GameObject go in scene.ToArray())
@@ -274,8 +274,7 @@ namespace UnityEngine
 		{
 			MethodInfo m = FindMethod(b.GetType(), message, args.Length);
 			if (m == null) return;
-			object result = Invoke(m, b, args.Length == 0 ? null : args);
-			if (result is IEnumerator) StartRoutine(b, (IEnumerator)result, null);
+			Invoke(m, b, args.Length == 0 ? null : args);
 		}
 
 		internal static void SendAll(GameObject go, string message, object arg)
@@ -320,7 +319,6 @@ namespace UnityEngine
 			object current = c.routine.Current;
 			c.frame = frame;
 			c.resumeAt = current is WaitForSeconds ? now + ((WaitForSeconds)current).seconds : 0;
-			c.waitFor = current as Coroutine;
 		}
 	}
 }
