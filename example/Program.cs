@@ -113,7 +113,16 @@ public static class Scene
         match.levelSize = new Vector3(6, 4, 10);
         match.levelOffset = new Vector3(0, 1, 0);
         settings.arenaMeshRenderer = Look(Obj("floor", a, 0, 0, 0), "arena_default");
-        Obj("boundaries", a, 0, 0, 0);
+        // The walls, on the table's sides and ends, open only in front of each gate (|x| < 1); 4 thick,
+        // so that a fast ball can't pass one in a single step.
+        Transform boundaries = Obj("boundaries", a, 0, 0, 0).transform;
+        for (int s = 0; s < 2; s++)
+        {
+            float side = s == 0 ? -1 : 1;
+            Box(Obj("sideWall" + s, boundaries, 5 * side, 0.5f, 0), 4, 4, 18, null);
+            Box(Obj("endWall" + s + "Left", boundaries, -2, 0.5f, 7 * side), 2, 4, 4, null);
+            Box(Obj("endWall" + s + "Right", boundaries, 2, 0.5f, 7 * side), 2, 4, 4, null);
+        }
 
         Transform anims = Obj("animations", a, 0, 0, 0).transform;
         Anim(Look(Obj("goal0update", anims, 0, 3, -2), "goal0").gameObject, "Take 001");
@@ -188,7 +197,7 @@ public static class Scene
         Ball("ball_default", container.transform, 0, -2, 0).rigidbody.isKinematic = true;
         match.ballContainer = settings.ballContainer = container.AddComponent<BallContainer>();
         match.pauseableRigidbodies = new PauseableRigidbody[0];
-        match.playerControl = Box(Obj("playerControl", a, 0, 0.45f, 0), 6, 0.1f, 10, "control").transform;
+        match.playerControl = Box(Obj("playerControl", a, 0, 0.45f, 0), 6, 0.1f, 10, "control", true).transform;
 
         GameObject piece = Obj("player", null, 0, 0.5f, 0);
         piece.AddComponent<Rigidbody>().isKinematic = true;
@@ -295,7 +304,9 @@ public static class Scene
         GameObject go = Obj("ball", parent, x, y, z);
         go.tag = "ball";
         Look(go, material);
-        go.AddComponent<Rigidbody>().drag = 1;
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.drag = 1;
+        body.constraints = RigidbodyConstraints.FreezePositionY;
         go.AddComponent<SphereCollider>().radius = 0.25f;
         go.AddComponent<PauseableRigidbody>();
         go.AddComponent<Ball>();

@@ -2,8 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// The match (issue 6), played from the example's commands. Pieces never push the ball (no
-// collision response in the stand-in), so a test puts the ball where a hit would have sent it.
+// The match (issue 6), played from the example's commands.
 public class MatchTests : GameTest
 {
 	static MatchManager Match { get { return MatchManager.GetInstance(); } }
@@ -18,6 +17,21 @@ public class MatchTests : GameTest
 	{
 		Match.ballTransform.position = new Vector3(x, 0.5f, z);
 		Match.ballTransform.rigidbody.velocity = new Vector3(vx, 0, vz);
+	}
+
+	static string At(Vector3 p)
+	{
+		return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", p.x, p.y, p.z);
+	}
+
+	// The finger puts its side's piece 1.1 behind the ball, seen from the point (x, z), and moves it
+	// through the ball toward that point by step a move.
+	void Strike(int finger, float x, float z, float step)
+	{
+		Vector3 b = Match.ballTransform.position;
+		Vector3 toward = (new Vector3(x, b.y, z) - b).normalized;
+		Run("down " + finger + " " + At(b - toward * 1.1f));
+		for (float d = 1.1f - step; d > -0.5f; d -= step) Run("move " + finger + " " + At(b - toward * d));
 	}
 
 	static AnimationState Anim(string obj, string clip)
@@ -48,8 +62,8 @@ public class MatchTests : GameTest
 		Assert.Contains("[sound] play music\n[sound] start", start);
 		Assert.Contains("clock 05:00\n", start);
 
-		string play = Run("wait 3", "show");
-		Assert.Contains("state Playing, score 00:00, clock 04:57\n", play);
+		string play = Run("wait 1.3", "show");
+		Assert.Contains("state Playing, score 00:00, clock 04:58\n", play);
 		Assert.Matches(@"player1 AIPlayer .* in play", play);
 		Vector3 v = Match.ballTransform.rigidbody.velocity;
 		Assert.True(v.x > 0 && v.z > 0 && Match.ballTransform.position.z > 0, "served " + v);
@@ -68,45 +82,50 @@ public class MatchTests : GameTest
 		Assert.Matches(@"player0 .* hidden", Run("up 1", "up 2", "up 0", "show"));
 		Assert.Empty(Match.playersInGame);
 
-		Vector3 b = Match.ballTransform.position;
-		Run(string.Format(CultureInfo.InvariantCulture, "tap {0},{1},{2}", b.x, b.y, b.z));
+		Run("down 3 " + At(Match.ballTransform.position));
 		Assert.True(Match.ballTransform.rigidbody.velocity.y < -4, "pushed " + Match.ballTransform.rigidbody.velocity);
+		// The ball keeps to the table.
+		Run("up 3", "wait 0.5");
+		Assert.Equal(0.5f, Match.ballTransform.position.y);
 	}
 
 	[Fact]
 	public void ComputerGoesForTheBallOnItsHalfElseGuardsItsGate()
 	{
 		Play();
-		Run("wait 4");
-		Transform ai = Match.players[1].transform;
-		Assert.True(Vector3.Distance(ai.position, Match.ballTransform.position) < 0.8f, "ai " + ai.position);
+		// Served into its half, the ball is struck back toward player 0's gate.
+		Assert.True(Match.ballTransform.rigidbody.velocity.z < 0, "ball " + Match.ballTransform.rigidbody.velocity);
 
-		Throw(1, -2.5f, 0, 0);
-		Run("wait 2");
-		// A third of the way from its gate (0, 0.5, 5.5) to the ball.
-		Assert.Equal(new Vector3(0.3f, 0.5f, 3.1f).ToString(), ai.position.ToString());
+		Run("wait 5");
+		// The ball at rest on the other half: a third of the way from its gate to the ball.
+		Vector3 gate = Match.gates[1].transform.position;
+		Vector3 guard = gate + (Match.ballTransform.position - gate) * 0.3f;
+		Transform ai = Match.players[1].transform;
+		Assert.True(Vector3.Distance(ai.position, guard) < 0.02f, "ai " + ai.position + ", guard " + guard);
 	}
 
 	[Fact]
 	public void GoalScoresShowsTheBannerShakesAndAfterATapServesAgain()
 	{
 		Play();
-		Run("down 0 -1,0.5,-2");
-		Throw(0, -4, 0, -8);
+		// Struck back by the computer, the ball rolls on player 0's half; the piece sends it at the
+		// gate's mirror image in the right wall, so that it bounces past the computer into its gate.
+		Run("wait 0.5");
+		Strike(0, 5.5f, 5, 0.5f);
 		string goal = Run("wait 0.5", "show");
 		Assert.Contains("[sound] goal", goal);
-		Assert.Contains("state WaitingAfterGoal, score 00:01", goal);
+		Assert.Contains("state WaitingAfterGoal, score 01:00", goal);
 		Assert.Matches(@"player0 .* hidden", goal);
 		Assert.Matches(@"player1 .* hidden", goal);
-		Assert.True(Anim("goal1update", "Take 001").enabled);
+		Assert.True(Anim("goal0update", "Take 001").enabled);
 		Assert.True(Anim("Main Camera", "camAnim_goal").enabled);
 
 		string count = Run("up 0", "wait 1", "tap 0,0.5,2", "show");
 		Assert.Contains("count 02", count);
-		Assert.Equal(-1, Anim("goal1update", "Take 001").speed);
+		Assert.Equal(-1, Anim("goal0update", "Take 001").speed);
 		string serve = Run("wait 2.5", "show");
 		Assert.Equal(2, Count(count + serve, "[sound] beep"));
-		Assert.Contains("state Playing, score 00:01", serve);
+		Assert.Contains("state Playing, score 01:00", serve);
 		Assert.Matches(@"player1 AIPlayer .* in play", serve);
 		Assert.True(Match.ballTransform.rigidbody.velocity.x > 0);
 	}
@@ -115,28 +134,31 @@ public class MatchTests : GameTest
 	public void BallLongOnAHalfOutOfTheLevelOrInAResetTriggerIsServedOrPutBack()
 	{
 		Play();
-		// 15 s on the computer's half: the pieces go off (a held one comes back), the ball is
+		// 15 s at rest on player 0's half: the pieces go off (a held one comes back), the ball is
 		// served to the other half.
-		string off = Run("down 0 -1,0.5,-2", "wait 14.8", "show");
+		Throw(2.5f, -1, 0, 0);
+		string off = Run("down 0 -1,0.5,-2", "wait 15", "show");
 		Assert.Matches(@"player1 .* hidden", off);
 		Assert.Contains("Adding player!", off);
 		string back = Run("wait 2", "show");
-		Assert.Matches(@"ball \w+ at \(0, 0.5, -2.5\)", back);
+		Assert.Matches(@"ball \w+ at \(0, 0.5, 2.5\)", back);
 		Assert.Matches(@"player0 .* in play", back);
 		Run("up 0");
 
-		Throw(3.2f, 1, 0, 0);
+		// Out of the level, behind a gate's no-reset area.
+		Throw(0, 7.4f, 0, 0);
 		Assert.DoesNotContain("ball is out", Run("wait 2.9"));
 		Assert.Contains("Warning: ball is out! resetting.", Run("wait 0.2"));
 		Assert.Equal(new Vector3(0, 0.5f, 2.5f), Match.ballTransform.position);
 
 		// Out of the level but in a no-reset area behind a gate: left there.
-		Throw(1.4f, 6.5f, 0, 0);
+		Throw(0.5f, 6.5f, 0, 0);
 		Assert.DoesNotContain("ball is out", Run("wait 3.5"));
 
-		Throw(5.5f, -1, 5, 0);
-		Assert.Contains("ball is out", Run("wait 0.2"));
-		Assert.True(Match.ballTransform.position.x < 1 && Match.ballTransform.position.z == -2.5f);
+		// In the reset trigger behind the left gate: put back at once.
+		Throw(0, -8.5f, 0, 0);
+		Assert.Contains("ball is out", Run("wait 0.1"));
+		Assert.Equal(new Vector3(0, 0.5f, -2.5f), Match.ballTransform.position);
 	}
 
 	[Fact]
@@ -167,11 +189,14 @@ public class MatchTests : GameTest
 		Assert.Contains("state WaitingForIntroFinish", one);
 		Assert.Contains("introHand0", one);
 		Assert.DoesNotContain("introHand1", one);
-		Run("tap 0,0.5,-3", "wait 6", "down 0 -2,0.5,-2");
-		Throw(0, -4, 0, -8);
+		// The served ball comes to rest on the right half; player 1 sends it off the right wall into
+		// the left gate.
+		Run("tap 0,0.5,-3", "wait 10", "down 0 -2,0.5,-2");
+		Strike(1, 5.5f, -5, 0.5f);
 		// Finger 0 held on the left piece at the goal, lifted in the wait, then put on the right
 		// half moves the right piece.
-		string after = Run("wait 0.5", "up 0", "tap 0,0.5,2", "wait 2.5", "down 0 2,0.5,2", "wait 0.1", "show");
+		string after = Run("wait 0.5", "up 0", "up 1", "tap 0,0.5,2", "wait 2.5", "down 0 2,0.5,2", "wait 0.1", "show");
+		Assert.Contains("score 00:01", after);
 		Assert.Matches(@"player0 .* hidden", after);
 		Assert.Matches(@"player1 FollowablePlayer .* at \(2, 0.5, 2\) .* in play", after);
 	}
@@ -179,9 +204,12 @@ public class MatchTests : GameTest
 	[Fact]
 	public void GoalInTheRightGateCountsOnceForTheLeftWithASmallShakeAndWinsIt()
 	{
-		Play();
-		Throw(0, 4, 0, 3);
-		Assert.Contains("score 01:00", Run("wait 0.5", "show"));
+		Run("tap main/buttonQuickMatch", "tap players/buttonMultiplayer", "tap players/buttonOk", "tap 0,0.5,3", "tap 0,0.5,-3");
+		// Left 15 s on the right half, the ball is served at rest to the left half, where player 0
+		// pushes it softly into the right gate.
+		Run("wait 23");
+		Strike(0, 0, 5, 0.11f);
+		Assert.Contains("score 01:00", Run("wait 1.5", "show"));
 		Assert.True(Anim("goal0update", "Take 001").enabled && !Anim("goal1update", "Take 001").enabled);
 		Assert.True(Anim("Main Camera", "camAnim_goal_small").enabled && !Anim("Main Camera", "camAnim_goal").enabled);
 		Throw(0, -4, 0, -8);

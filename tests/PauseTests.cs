@@ -44,8 +44,9 @@ public class PauseTests : GameTest
 	public void ReleasingNearTheEndKeepsThePanelOpenAndNearTheStartResumes()
 	{
 		Open0();
+		// Its spring pulls the released panel to the end point (x -0.5).
 		string open = Run("wait 1", "show");
-		Assert.Contains("pause0 at (-1.5, 1, -3)", open);
+		Assert.Contains("pause0 at (-0.5, 1, -3)", open);
 		Assert.Contains(Plane, open);
 
 		string closed = Run("down 0 " + Handle0, "move 0 arena3/pause/pause0StartPoint", "up 0", "show");
@@ -53,8 +54,10 @@ public class PauseTests : GameTest
 		// The ball goes on from where it stopped, with the speed it had.
 		Assert.Equal(Play(open), Play(closed));
 		Assert.False(Match.ballTransform.rigidbody.isKinematic);
-		Assert.Contains("clock 04:57", Run("wait 1", "show"));
-		Assert.NotEqual(Play(closed), Play(Run("show")));
+		string later = Run("wait 1", "show");
+		Assert.Contains("clock 04:57", later);
+		Assert.Contains("pause0 at (-4.5, 1, -3)", later);
+		Assert.NotEqual(Play(closed), Play(later));
 	}
 
 	[Fact]
@@ -67,6 +70,7 @@ public class PauseTests : GameTest
 		Assert.Contains("buttonResume0: pause_pushed", shown);
 		string later = Run("wait 1", "show");
 		Assert.Contains("buttonResume0: pause\n", later);
+		Assert.Contains("pause0 at (-4.5, 1, -3)", later);
 		Assert.NotEqual(Play(open), Play(later));
 	}
 

@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: rigidbodies, colliders, raycasts, triggers and joints. Bodies move
-// by their velocity each fixed step (no gravity, no collision response); a collider starting or
-// stopping to overlap a trigger calls OnTriggerEnter/OnTriggerExit on both sides; joints only hold
-// their settings.
+// Stand-in for the Unity engine: rigidbodies, colliders, raycasts, triggers and joints. Each fixed
+// step a SpringJoint sets its non-kinematic connected body moving toward the joint's position, bodies
+// move by their velocity (no gravity), then a non-kinematic body's sphere is pushed out of the solid
+// colliders it overlaps and bounces off them, a kinematic body moved by MovePosition counting as
+// moving; a collider starting or stopping to overlap a trigger calls OnTriggerEnter/OnTriggerExit on
+// both sides. Fixed and Configurable joints only hold their settings.
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +29,8 @@ namespace UnityEngine
 		public RigidbodyConstraints constraints;
 		[NonSerialized] internal bool moving;
 		[NonSerialized] internal Vector3 moveTo;
+		/// <summary>The velocity the body moved at in the last step.</summary>
+		[NonSerialized] internal Vector3 motion;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -49,9 +53,11 @@ namespace UnityEngine
 
 		internal void Step(float dt)
 		{
+			motion = Vector3.zero;
 			if (moving)
 			{
 				moving = false;
+				motion = (moveTo - transform.position) / dt;
 				transform.position = moveTo;
 				return;
 			}
@@ -60,7 +66,7 @@ namespace UnityEngine
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-			velocity = v;
+			velocity = motion = v;
 			transform.position = transform.position + v * dt;
 		}
 	}
@@ -184,9 +190,21 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			foreach (GameObject go in Runner.scene.ToArray())
+				if (go.activeSelf)
+					foreach (Component c in go.components)
+						if (c is SpringJoint) ((SpringJoint)c).Pull();
+			foreach (GameObject go in Runner.scene.ToArray())
 			{
 				Rigidbody rb = go.activeSelf ? go.rigidbody : null;
 				if (rb != null) rb.Step(dt);
+			}
+			List<Collider> solid = Colliders().FindAll(c => !c.isTrigger);
+			foreach (Collider c in solid)
+			{
+				Rigidbody rb = c.attachedRigidbody;
+				if (c is SphereCollider && rb != null && !rb.isKinematic)
+					foreach (Collider other in solid)
+						if (other.gameObject != c.gameObject) Contact(c.bounds, rb, other);
 			}
 			List<Collider> active = new List<Collider>();
 			List<Rigidbody> bodies = new List<Rigidbody>();
@@ -216,6 +234,44 @@ namespace UnityEngine
 			touching.UnionWith(now);
 		}
 
+		/// <summary>Pushes the sphere (the bounds of a SphereCollider) of a body out of another collider
+		/// it overlaps, and reflects the part of its velocity, relative to the other's motion, that goes
+		/// into it.</summary>
+		static void Contact(Bounds sphere, Rigidbody rb, Collider other)
+		{
+			Vector3 c = sphere.center, normal;
+			float r = sphere.extents.x, depth;
+			Bounds b = other.bounds;
+			if (other is SphereCollider)
+			{
+				normal = (c - b.center).normalized;
+				depth = r + b.extents.x - (c - b.center).magnitude;
+			}
+			else
+			{
+				Vector3 lo = b.min, hi = b.max;
+				Vector3 d = c - new Vector3(Mathf.Clamp(c.x, lo.x, hi.x), Mathf.Clamp(c.y, lo.y, hi.y), Mathf.Clamp(c.z, lo.z, hi.z));
+				normal = d.normalized;
+				depth = r - d.magnitude;
+				if (d == Vector3.zero)
+				{
+					// The centre is inside the box: it leaves through the nearest face.
+					depth = float.MaxValue;
+					for (int i = 0; i < 3; i++)
+					{
+						Vector3 axis = new Vector3(i == 0 ? 1 : 0, i == 1 ? 1 : 0, i == 2 ? 1 : 0);
+						if (c[i] - lo[i] + r < depth) { depth = c[i] - lo[i] + r; normal = -axis; }
+						if (hi[i] - c[i] + r < depth) { depth = hi[i] - c[i] + r; normal = axis; }
+					}
+				}
+			}
+			if (depth <= 0) return;
+			rb.transform.position = rb.transform.position + normal * depth;
+			Rigidbody o = other.attachedRigidbody;
+			float into = Vector3.Dot(rb.velocity - (o == null ? Vector3.zero : o.motion), normal);
+			if (into < 0) rb.velocity = rb.velocity - normal * (2 * into);
+		}
+
 		static void Notify(string message, Collider a, Collider b)
 		{
 			Runner.SendAll(a.gameObject, message, b);
@@ -232,7 +288,16 @@ namespace UnityEngine
 
 	public class FixedJoint : Joint { }
 
-	public class SpringJoint : Joint { }
+	public class SpringJoint : Joint
+	{
+		/// <summary>A non-kinematic connected body gets a velocity toward this object, proportional to
+		/// the distance, so that it settles here within about a second.</summary>
+		internal void Pull()
+		{
+			if (connectedBody != null && !connectedBody.isKinematic)
+				connectedBody.velocity = (transform.position - connectedBody.transform.position) * 10f;
+		}
+	}
 
 	public enum ConfigurableJointMotion { Locked = 0, Limited = 1, Free = 2 }
 
