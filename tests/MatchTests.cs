@@ -25,7 +25,7 @@ public class MatchTests : GameTest
 	}
 
 	// The finger puts its side's piece 1.1 behind the ball, seen from the point (x, z), and moves it
-	// through the ball toward that point by step a move.
+	// through the ball toward that point, step by step (a faster move strikes harder).
 	void Strike(int finger, float x, float z, float step)
 	{
 		Vector3 b = Match.ballTransform.position;
