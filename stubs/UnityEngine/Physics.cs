@@ -198,7 +198,8 @@ namespace UnityEngine
 				Rigidbody rb = go.activeSelf ? go.rigidbody : null;
 				if (rb != null) rb.Step(dt);
 			}
-			List<Collider> solid = Colliders().FindAll(c => !c.isTrigger);
+			List<Collider> colliders = Colliders();
+			List<Collider> solid = colliders.FindAll(c => !c.isTrigger);
 			foreach (Collider c in solid)
 			{
 				Rigidbody rb = c.attachedRigidbody;
@@ -208,7 +209,7 @@ namespace UnityEngine
 			}
 			List<Collider> active = new List<Collider>();
 			List<Rigidbody> bodies = new List<Rigidbody>();
-			foreach (Collider c in Colliders())
+			foreach (Collider c in colliders)
 			{
 				Rigidbody rb = c.attachedRigidbody;
 				if (rb == null && !c.isTrigger) continue;
