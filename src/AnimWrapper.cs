@@ -54,11 +54,11 @@ public class AnimWrapper
 		animation.Stop(name);
 		if (reset)
 		{
-			// A reversed clip rests at its last frame, so a reset puts it back there rather than
-			// at frame zero.
+			// A reversed clip rests at frame zero, where a forward one starts, so a reset puts
+			// either back there.
 			if (animation[name].speed < 0f)
 			{
-				ResetImmediateToLast(name);
+				ResetImmediateToFirst(name);
 			}
 			else
 			{
