@@ -51,6 +51,7 @@ public class MatchGestureTranslator : GestureTranslator {
 		
 		if (noInput) {
 			state.noProcess = true;
+			return;
 		}
 		
 		// While waiting, the first new touch becomes a single plain tap; the wait then ends and

@@ -81,6 +81,9 @@ public class MatchTests : GameTest
 		Assert.Single(Match.playersInGame);
 		Assert.Matches(@"player0 .* hidden", Run("up 1", "up 2", "up 0", "show"));
 		Assert.Empty(Match.playersInGame);
+		((MatchGestureTranslator)Match.GestureTranslator).StartNoInput();
+		Assert.Matches(@"player0 .* hidden", Run("down 1 1,0.5,-2", "wait 0.1", "up 1", "show"));
+		((MatchGestureTranslator)Match.GestureTranslator).EndNoInput();
 
 		Run("down 3 " + At(Match.ballTransform.position));
 		Assert.True(Match.ballTransform.rigidbody.velocity.y < -4, "pushed " + Match.ballTransform.rigidbody.velocity);
