@@ -12,10 +12,10 @@ public class MaterialSwipeControl : SwipeControl {
 	public GameObject prefab;
 	
 	override protected void CreateElements() {
-		// The check uses the element count from before the rebuild. The new array is all null, so
-		// each slot falls back to its display material below.
-		if (useSelectables && selectables.Length < elements.Length) {
-			selectables = new Material[elements.Length];
+		// One element is built per material, so the check is against the material count. The new
+		// array is all null, so each slot falls back to its display material below.
+		if (useSelectables && selectables.Length < materials.Length) {
+			selectables = new Material[materials.Length];
             Debug.LogError("selectables re-generated in " + gameObject.name);
 		}
 		

@@ -147,6 +147,21 @@ public class PlayerSettingsTests : GameTest
 	}
 
 	[Fact]
+	public void APickerWithFewerSelectablesThanMaterialsGivesTheTappedMaterial()
+	{
+		Runner.Clear();
+		Scene.Build();
+		MaterialSwipeControl look = Scene.Find(Ps + "swipeControl0Players").GetComponent<MaterialSwipeControl>();
+		look.useSelectables = true;
+		look.selectables = new Material[0];
+		Runner.Load();
+		Runner.Step();
+		Run("tap main/buttonCustomMatch", "tap players/buttonOk");
+		Pick("swipeControl0Players");
+		Assert.Equal("look_blue", Settings.GetMaterial(0).name);
+	}
+
+	[Fact]
 	public void PickerTouchSelectsOnlyAnItemAndADragGoesRoundBackwardToo()
 	{
 		Run("tap main/buttonCustomMatch", "tap players/buttonOk");
