@@ -195,7 +195,7 @@ public class SwipeControl : MonoBehaviour {
 	private RaycastHit RaycastToSwipeItems(Vector3 inputPosition) {
 		Ray ray = cam.ScreenPointToRay(new Vector3(inputPosition.x, inputPosition.y, inputPosition.z));
 		RaycastHit hit;
-		Physics.Raycast(ray, out hit, float.PositiveInfinity);
+		Physics.Raycast(ray, out hit, float.PositiveInfinity, swipeRaycastTo);
 		return hit;
 	}
 

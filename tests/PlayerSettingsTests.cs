@@ -174,7 +174,11 @@ public class PlayerSettingsTests : GameTest
 		Assert.True(X("swipeControl0Players/moveItem3") > X("swipeControl0Players/moveItem0"));
 		Assert.DoesNotContain("swipeControl0Levels", Run("show"));
 
-		// A touch held still for a second is still short enough to select.
+		// A touch held still for a second is still short enough to select, through a collider
+		// off the items' layer in front of the item.
+		GameObject front = new GameObject("front");
+		front.AddComponent<BoxCollider>();
+		front.transform.position = Scene.Find(Ps + "swipeControl0Players/moveItem2").position + new Vector3(0, 0.6f, 0);
 		Run("down 1 " + Ps + "swipeControl0Players/moveItem2", "wait 1");
 		Assert.Contains("playerSelect", Run("up 1"));
 		Assert.Equal("look_green", Settings.GetMaterial(0).name);
