@@ -715,6 +715,8 @@ public class MatchManager : GameScreen
 			}
 			break;
 		case InputAction.HoldPlayer:
+			if (isPaused) return null;
+			
 			if (matchState == MatchState.Playing) 
 			{
 				Player p = (target as Player);
