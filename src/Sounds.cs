@@ -101,9 +101,9 @@ public class Sounds : MonoBehaviour {
 			if (matchSettings.MusicOn)
 				StartCoroutine(FadeAudio(gameMusic, fadeTime, FadeType.In));
 		} else if(musicIsPlaying && !play) {
-			// StopCoroutine by name only stops coroutines started by name, and FadeAudio is
-			// started by reference here.
-			StopCoroutine("FadeAudio");
+			// The fades are started by reference, which StopCoroutine by name does not stop; they
+			// are this object's only coroutines, so all are stopped.
+			StopAllCoroutines();
 			gameMusic.Stop();
 		}
 	}
