@@ -83,6 +83,8 @@ public class Sounds : MonoBehaviour {
 	}
 	public void StartMusic(FadeType fade) {
 		musicIsPlaying = true;
+		// A fade-out still running from the last stop would stop this music when it ends.
+		StopAllCoroutines();
 		
 		// With music off in the settings, only the playing flag is set, so SetMusic can start the
 		// music later.

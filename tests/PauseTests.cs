@@ -85,6 +85,13 @@ public class PauseTests : GameTest
 		Assert.True(Match.players[0] == null && Match.players[1] == null);
 		Assert.False(Scene.Find("arena3/pause/pausePlane").gameObject.active);
 		Assert.Contains("[sound] stop music", Run("wait 5"));
+
+		// A match started again before the fade-out ends keeps its music.
+		Run("tap main/buttonQuickMatch", "tap players/buttonOk", "tap 0,0.5,-3", "wait 6");
+		Open0();
+		Run("tap arena3/pause/pause0/buttonQuit0", "tap main/buttonQuickMatch", "tap players/buttonOk", "tap 0,0.5,-3");
+		Assert.DoesNotContain("stop music", Run("wait 6"));
+		Assert.True(Sounds.GetInstance().gameMusic.isPlaying);
 	}
 
 	[Fact]
