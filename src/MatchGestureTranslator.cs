@@ -163,14 +163,14 @@ public class MatchGestureTranslator : GestureTranslator {
 	private bool IsPlayerOnSide(Vector3 fullPos) {
 		// The side is chosen purely by the sign of the touch's z position.
 		int id = MatchManager.GetPlayerIDByPosition(fullPos.z);
-		return instance.playersInGame.Contains((Player)instance.players[id]) || instance.players[id] is AIPlayer;
+		return instance.playersInGame.Contains(instance.players[id]) || instance.players[id] is AIPlayer;
 	}
 	
 	private Player GetPlayerByFingerID(int fingerID, Vector3 fullPos) {
 		// A finger stays bound to the side it first touched, even if it later crosses the centre.
 		if (!playersByFingerID.ContainsKey(fingerID)) {
 			int id = MatchManager.GetPlayerIDByPosition(fullPos.z);
-			playersByFingerID.Add(fingerID, (Player)instance.players[id]);
+			playersByFingerID.Add(fingerID, instance.players[id]);
 		}
 		return playersByFingerID[fingerID];
 	}	

@@ -773,7 +773,7 @@ public class MatchManager : GameScreen
 		// The clock is shown as minutes and seconds. For example, 300 s shows 5 and 0, and with 61
 		// s left it shows 1 and 1.
 		timeCounter.SetByNumbers(new int[]{
-			(int)tS/60,
+			tS/60,
 			tS%60
 		});
 		for(int i = 1; i <= tS; i++)
@@ -789,7 +789,7 @@ public class MatchManager : GameScreen
 			int timeLeft = tS-i;
 			
 			timeCounter.SetByNumbers(new int[]{
-				(int)timeLeft/60,
+				timeLeft/60,
 				timeLeft%60
 			});
 		}
@@ -801,7 +801,7 @@ public class MatchManager : GameScreen
 		isPaused = true;
 		pausePlane.gameObject.SetActiveRecursively(true);
 		
-		((GameObject)ball.gameObject).GetComponent<PauseableRigidbody>().Pause();
+		ball.gameObject.GetComponent<PauseableRigidbody>().Pause();
 		
 		
 		
@@ -822,7 +822,7 @@ public class MatchManager : GameScreen
 	{
 		if(isPaused) 
 		{
-			((GameObject)ball.gameObject).GetComponent<PauseableRigidbody>().Resume();
+			ball.gameObject.GetComponent<PauseableRigidbody>().Resume();
 			
 			foreach(PauseableRigidbody pr in pauseableRigidbodies)
 			{
@@ -1018,7 +1018,7 @@ public class MatchManager : GameScreen
 		{
 			if(!isPaused)
 			{
-				int num = (int)Mathf.CeilToInt((float)i/10);
+				int num = Mathf.CeilToInt((float)i/10);
 				backCount.SetByNumber(num);
 				
 				if(num != lastNum)
