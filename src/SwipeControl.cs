@@ -193,7 +193,7 @@ public class SwipeControl : MonoBehaviour {
 	}
 
 	private RaycastHit RaycastToSwipeItems(Vector3 inputPosition) {
-		Ray ray = cam.ScreenPointToRay(new Vector3(inputPosition.x, inputPosition.y, inputPosition.z));
+		Ray ray = cam.ScreenPointToRay(inputPosition);
 		RaycastHit hit;
 		Physics.Raycast(ray, out hit, float.PositiveInfinity, swipeRaycastTo);
 		return hit;
@@ -204,9 +204,7 @@ public class SwipeControl : MonoBehaviour {
 			Gizmos.color = Color.blue;
 			for (int i = 0; i < items.Length; i++) {
 				Gizmos.DrawSphere(items[i].myTransform.position, 0.3f);
-
-				var swipeItem = items[i].GetComponent<SwipeItem>();
-				Gizmos.DrawLine(items[i].myTransform.position, items[i].myTransform.position + swipeItem.direction.normalized);
+				Gizmos.DrawLine(items[i].myTransform.position, items[i].myTransform.position + items[i].direction.normalized);
 			}
 		}
 	}
