@@ -56,14 +56,7 @@ public class AnimWrapper
 		{
 			// A reversed clip rests at frame zero, where a forward one starts, so a reset puts
 			// either back there.
-			if (animation[name].speed < 0f)
-			{
-				ResetImmediateToFirst(name);
-			}
-			else
-			{
-				ResetImmediateToFirst(name);
-			}
+			ResetImmediateToFirst(name);
 		}
 	}
 }
