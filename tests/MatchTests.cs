@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// The match (issue 6), played from the example's commands.
+// The match, played from the example's commands.
 public class MatchTests : GameTest
 {
 	static MatchManager Match { get { return MatchManager.GetInstance(); } }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Rules the jobs rest on that need no loaded screens.
+// Rules of the game that need no loaded screens.
 public class RulesTests : IDisposable
 {
 	public RulesTests() { Runner.Clear(); }
